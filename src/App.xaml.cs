@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace ServerSettingsTool
+{
+    public partial class App : Application
+    {
+    }
+}
