@@ -65,7 +65,7 @@ namespace ServerSettingsTool
                 {
                     json["DatabaseEngine"] = "mysql";
                 }
-                else if (args.DatabaseEngine == EnumDatabaseEngine.SqlServer)
+                else if (args.DatabaseEngine == EnumDatabaseEngine.SQLServer)
                 {
                     json["DatabaseEngine"] = "sqlserver";
                 }
