@@ -32,9 +32,9 @@ namespace ServerSettingsTool
             if (result != null)
             {
                 migrationId = result.ToString();
-                // Keeps the second underscore-separated segment: 'X_AddUsers' gives 'AddUsers',
-                // and 'X_Add_Users' gives only 'Add'.
-                migrationId = migrationId.Split('_')[1];
+                // Keeps all after the first underscore: 'X_AddUsers' gives 'AddUsers', and
+                // 'X_Add_Users' gives 'Add_Users'.
+                migrationId = migrationId.Split(new[] { '_' }, 2)[1];
             }
 
             return migrationId;
