@@ -218,56 +218,63 @@ namespace ServerSettingsTool
 
         /// <summary>
         /// Replaces the whole PublishedClientVersion table with three rows built from the model: it
-        /// first deletes every existing row, then inserts Type 1, 2 and 3 in that order.
+        /// first deletes every existing row, then inserts Type 1, 2 and 3 in that order, all in one
+        /// transaction.
         /// </summary>
         public static void UpdateVersion(EnumDatabaseEngine databaseEngine, string connectionString, VersionModel model)
         {
-            ExecuteNonQuery(new SqlCommandArgs
+            // The delete and the three inserts commit together, so a failed insert leaves the old
+            // rows in place.
+            using (System.Transactions.TransactionScope scope = new System.Transactions.TransactionScope())
             {
-                DatabaseEngine = databaseEngine,
-                ConnectionString = connectionString,
-                SQLServerCommandText = "DELETE FROM [PublishedClientVersion]",
-                MySqlCommandText = "DELETE FROM `PublishedClientVersion`"
-            });
+                ExecuteNonQuery(new SqlCommandArgs
+                {
+                    DatabaseEngine = databaseEngine,
+                    ConnectionString = connectionString,
+                    SQLServerCommandText = "DELETE FROM [PublishedClientVersion]",
+                    MySqlCommandText = "DELETE FROM `PublishedClientVersion`"
+                });
 
-            // One args object is reused for all three inserts, and its list is cleared between
-            // them so each insert binds exactly four parameters.
-            SqlCommandArgs args = new SqlCommandArgs
-            {
-                DatabaseEngine = databaseEngine,
-                ConnectionString = connectionString,
-                SQLServerCommandText = "INSERT INTO [PublishedClientVersion] ([Id],[Type],[Version],[Url]) VALUES (newid(),@type,@version,@url)",
-                MySqlCommandText = "INSERT INTO `PublishedClientVersion` (`Id`,`Type`,`Version`,`Url`) VALUES (?id,?type,?version,?url)"
-            };
-            // Only the MySQL statement uses ?id; the SQL Server statement generates its Id with
-            // newid() and leaves @id unreferenced.
-            args.SqlParameterList.Add(new SqlParameterArgs("id", Guid.NewGuid().ToString()));
-            args.SqlParameterList.Add(new SqlParameterArgs("type", 1));
-            args.SqlParameterList.Add(new SqlParameterArgs("version", model.ShellVersion));
-            args.SqlParameterList.Add(new SqlParameterArgs("url", model.ShellUrl));
+                // One args object is reused for all three inserts, and its list is cleared between
+                // them so each insert binds exactly four parameters.
+                SqlCommandArgs args = new SqlCommandArgs
+                {
+                    DatabaseEngine = databaseEngine,
+                    ConnectionString = connectionString,
+                    SQLServerCommandText = "INSERT INTO [PublishedClientVersion] ([Id],[Type],[Version],[Url]) VALUES (newid(),@type,@version,@url)",
+                    MySqlCommandText = "INSERT INTO `PublishedClientVersion` (`Id`,`Type`,`Version`,`Url`) VALUES (?id,?type,?version,?url)"
+                };
+                // Only the MySQL statement uses ?id; the SQL Server statement generates its Id with
+                // newid() and leaves @id unreferenced.
+                args.SqlParameterList.Add(new SqlParameterArgs("id", Guid.NewGuid().ToString()));
+                args.SqlParameterList.Add(new SqlParameterArgs("type", 1));
+                args.SqlParameterList.Add(new SqlParameterArgs("version", model.ShellVersion));
+                args.SqlParameterList.Add(new SqlParameterArgs("url", model.ShellUrl));
 
-            ExecuteNonQuery(args);
+                ExecuteNonQuery(args);
 
-            // ExecuteNonQuery adds every listed parameter, so without this clear the second insert
-            // would carry two parameters named version.
-            args.SqlParameterList.Clear();
-            args.SqlParameterList.Add(new SqlParameterArgs("id", Guid.NewGuid().ToString()));
-            args.SqlParameterList.Add(new SqlParameterArgs("type", 2));
-            args.SqlParameterList.Add(new SqlParameterArgs("version", model.AutoUpdateVersion));
-            args.SqlParameterList.Add(new SqlParameterArgs("url", model.AutoUpdateUrl));
+                // ExecuteNonQuery adds every listed parameter, so without this clear the second insert
+                // would carry two parameters named version.
+                args.SqlParameterList.Clear();
+                args.SqlParameterList.Add(new SqlParameterArgs("id", Guid.NewGuid().ToString()));
+                args.SqlParameterList.Add(new SqlParameterArgs("type", 2));
+                args.SqlParameterList.Add(new SqlParameterArgs("version", model.AutoUpdateVersion));
+                args.SqlParameterList.Add(new SqlParameterArgs("url", model.AutoUpdateUrl));
 
-            ExecuteNonQuery(args);
+                ExecuteNonQuery(args);
 
-            args.SqlParameterList.Clear();
-            args.SqlParameterList.Add(new SqlParameterArgs("id", Guid.NewGuid().ToString()));
-            args.SqlParameterList.Add(new SqlParameterArgs("type", 3));
-            args.SqlParameterList.Add(new SqlParameterArgs("version", model.ResourceVersion));
-            // The resource row stores an empty Url, and GetVersionModel never reads a URL for Type
-            // 3.
-            args.SqlParameterList.Add(new SqlParameterArgs("url", string.Empty));
+                args.SqlParameterList.Clear();
+                args.SqlParameterList.Add(new SqlParameterArgs("id", Guid.NewGuid().ToString()));
+                args.SqlParameterList.Add(new SqlParameterArgs("type", 3));
+                args.SqlParameterList.Add(new SqlParameterArgs("version", model.ResourceVersion));
+                // The resource row stores an empty Url, and GetVersionModel never reads a URL for Type
+                // 3.
+                args.SqlParameterList.Add(new SqlParameterArgs("url", string.Empty));
 
-            ExecuteNonQuery(args);
+                ExecuteNonQuery(args);
 
+                scope.Complete();
+            }
         }
     }
 }

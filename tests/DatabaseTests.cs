@@ -83,6 +83,28 @@ namespace ServerSettingsTool.Tests
         }
 
         [Fact]
+        public void UpdateVersion_KeepsTheOldRowsWhenAnInsertFails()
+        {
+            Execute("INSERT INTO `PublishedClientVersion` (`Id`,`Type`,`Version`,`Url`) VALUES (?id,?type,?version,?url)",
+                new SqlParameterArgs("id", Guid.NewGuid().ToString()), new SqlParameterArgs("type", 1),
+                new SqlParameterArgs("version", "0.9"), new SqlParameterArgs("url", "https://old.example.test/shell.zip"));
+            Execute("CREATE TRIGGER `RefuseType2` BEFORE INSERT ON `PublishedClientVersion` FOR EACH ROW IF NEW.`Type` = 2 THEN SIGNAL SQLSTATE '45000'; END IF");
+            try
+            {
+                Assert.ThrowsAny<System.Data.Common.DbException>(() => Database.UpdateVersion(EnumDatabaseEngine.MySql, _connectionString,
+                    new VersionModel { ShellVersion = "1.2.0", AutoUpdateVersion = "3.4.5", ResourceVersion = "20231201" }));
+            }
+            finally
+            {
+                Execute("DROP TRIGGER `RefuseType2`");
+            }
+
+            VersionModel read = Database.GetVersionModel(EnumDatabaseEngine.MySql, _connectionString);
+            Assert.Equal("0.9", read.ShellVersion);
+            Assert.Equal("https://old.example.test/shell.zip", read.ShellUrl);
+        }
+
+        [Fact]
         public void GetMigrationId_ThrowsWhenTheServerCannotBeReached()
         {
             Assert.ThrowsAny<System.Data.Common.DbException>(() => Database.GetMigrationId(EnumDatabaseEngine.SQLServer,
