@@ -36,6 +36,13 @@ namespace ServerSettingsTool.Tests
                 new SqlParameterArgs("id", migrationId), new SqlParameterArgs("product", "6.0.0"));
         }
 
+        private void AddOldShellRow()
+        {
+            Execute("INSERT INTO `PublishedClientVersion` (`Id`,`Type`,`Version`,`Url`) VALUES (?id,?type,?version,?url)",
+                new SqlParameterArgs("id", Guid.NewGuid().ToString()), new SqlParameterArgs("type", 1),
+                new SqlParameterArgs("version", "0.9"), new SqlParameterArgs("url", "https://old.example.test/shell.zip"));
+        }
+
         [Fact]
         public void GetMigrationId_GivesAllAfterTheFirstUnderscoreOfTheNewest()
         {
@@ -54,9 +61,7 @@ namespace ServerSettingsTool.Tests
         [Fact]
         public void UpdateVersion_ThenGetVersionModel_GivesBackTheFiveValuesInThreeRows()
         {
-            Execute("INSERT INTO `PublishedClientVersion` (`Id`,`Type`,`Version`,`Url`) VALUES (?id,?type,?version,?url)",
-                new SqlParameterArgs("id", Guid.NewGuid().ToString()), new SqlParameterArgs("type", 1),
-                new SqlParameterArgs("version", "0.9"), new SqlParameterArgs("url", "https://old.example.test/shell.zip"));
+            AddOldShellRow();
             VersionModel model = new VersionModel
             {
                 ShellVersion = "1.2.0",
@@ -85,9 +90,7 @@ namespace ServerSettingsTool.Tests
         [Fact]
         public void UpdateVersion_KeepsTheOldRowsWhenAnInsertFails()
         {
-            Execute("INSERT INTO `PublishedClientVersion` (`Id`,`Type`,`Version`,`Url`) VALUES (?id,?type,?version,?url)",
-                new SqlParameterArgs("id", Guid.NewGuid().ToString()), new SqlParameterArgs("type", 1),
-                new SqlParameterArgs("version", "0.9"), new SqlParameterArgs("url", "https://old.example.test/shell.zip"));
+            AddOldShellRow();
             Execute("CREATE TRIGGER `RefuseType2` BEFORE INSERT ON `PublishedClientVersion` FOR EACH ROW IF NEW.`Type` = 2 THEN SIGNAL SQLSTATE '45000'; END IF");
             try
             {
