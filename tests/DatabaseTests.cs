@@ -1,6 +1,7 @@
 /*
- * Jobs 9-11 with EnumDatabaseEngine.MySql, against the throwaway MariaDB that tests/run.sh starts and
- * names in SERVERSETTINGSTOOL_MYSQL; each test starts from empty tables.
+ * Database's migration name and published version reads and writes with EnumDatabaseEngine.MySql,
+ * against the throwaway MariaDB that tests/run.sh starts and names in SERVERSETTINGSTOOL_MYSQL; each
+ * test starts from empty tables.
  */
 using System;
 using Xunit;

@@ -1,5 +1,5 @@
 /*
- * Job 1: the items that fill the window's combo boxes, one per enum value with its description.
+ * The items that fill the window's combo boxes, one per enum value with its description.
  */
 using System.Linq;
 using Xunit;

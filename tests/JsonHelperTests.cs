@@ -1,5 +1,5 @@
 /*
- * Job 14: JsonHelper.GetProperty follows a dotted path through JSON, and gives "" where it can't.
+ * JsonHelper.GetProperty follows a dotted path through JSON, and gives "" where it can't.
  */
 using Xunit;
 

@@ -1,6 +1,6 @@
 /*
- * Jobs 3-8: SettingsTool writes a SettingsModel, filled as the window fills it, into a temp copy of
- * the sample product folders in stubs/, and saves and loads it as a file.
+ * SettingsTool writes a SettingsModel, filled as the window fills it, into a temp copy of the sample
+ * product folders in stubs/, and saves and loads it as a file.
  */
 using System;
 using System.IO;
